@@ -48,6 +48,7 @@ public class M_Game : MonoBehaviour
         levelNumber = 1;
         inactiveBallCount = 0;
         M_Score.I.Score = 0;
+        M_Score.I.isNewBestScore = false;
         M_Menu.I.ChooseScene(1);
     }
 

@@ -31,7 +31,11 @@ public class M_Score : MonoBehaviour
 
             // Once the score passes the stored best, the best updates at once and is flagged as
             // new.
-            if (_Score > BestScore) BestScore = _Score;
+            if (_Score > BestScore)
+            {
+                BestScore = _Score;
+                isNewBestScore = true;
+            }
         }
     }
 
@@ -49,9 +53,6 @@ public class M_Score : MonoBehaviour
             }
 
             PlayerPrefs.SetInt("BestScore", _BestScore);
-
-            // Any assignment sets the flag, including the reassignment done in Awake.
-            isNewBestScore=true;
         }
     }
 
