@@ -59,6 +59,7 @@ public class Player
     void Report(Action action)
     {
         string stack = Stack(), log = M_Response.I?.responseString ?? "";
+        object responder = M_Response.I;
         try
         {
             action();
@@ -68,6 +69,7 @@ public class Player
             output.WriteLine("? " + ((e as TargetInvocationException)?.InnerException ?? e).Message);
         }
         string now = M_Response.I.responseString ?? "";
+        if (responder != (object)M_Response.I) log = "";
         if (now.EndsWith(log))
             foreach (string l in now.Substring(0, now.Length - log.Length).Split('\n', StringSplitOptions.RemoveEmptyEntries).Reverse())
                 output.WriteLine("log: " + l);
@@ -124,6 +126,9 @@ public class Player
             int n = m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0;
             instance = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(type.IsInstanceOfType).ElementAtOrDefault(n)
                 ?? throw new ArgumentException("no live " + type.Name + "[" + n + "]");
+            // A locked button takes no tap.
+            Button locked = type.GetFields().Select(f => f.GetValue(instance)).OfType<Button>().FirstOrDefault(b => !b.interactable);
+            if (locked != null) throw new ArgumentException(locked.name + " is not interactable");
         }
         ParameterInfo[] ps = method.GetParameters();
         object result = method.Invoke(instance, ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray());
