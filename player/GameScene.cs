@@ -138,9 +138,12 @@ public static class GameScene
         return g;
     }
 
-    static T Add<T>(string name, Transform parent) where T : Component
+    static T Add<T>(string name, Transform parent) where T : Component => (T)Add(name, parent, typeof(T));
+
+    // A RectTransform is the object's own transform.
+    static Component Add(string name, Transform parent, Type type)
     {
-        return typeof(T) == typeof(RectTransform) ? (T)(Component)Node(name, parent).transform : (T)Node(name, parent, typeof(T)).GetComponent<T>();
+        return type == typeof(RectTransform) ? Node(name, parent).transform : Node(name, parent).AddComponent(type);
     }
 
     // Missing art is a blank placeholder.
@@ -165,7 +168,7 @@ public static class GameScene
         {
             if (f.FieldType == typeof(GameObject)) f.SetValue(owner, Node(f.Name, parent));
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && !typeof(MonoBehaviour).IsAssignableFrom(f.FieldType))
-                f.SetValue(owner, f.FieldType == typeof(RectTransform) ? Node(f.Name, parent).transform : Node(f.Name, parent).AddComponent(f.FieldType));
+                f.SetValue(owner, Add(f.Name, parent, f.FieldType));
         }
     }
 

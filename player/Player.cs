@@ -118,8 +118,10 @@ public class Player
         if (type == null) throw new ArgumentException("cannot read '" + target + "': expected Type.Method, Type[n].Method or a line form");
         string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(x => x.Name == m.Groups[3].Value)
-            .FirstOrDefault(x => Fits(x.GetParameters(), ref args, rest))
+            .FirstOrDefault(x => Fits(x.GetParameters(), args))
             ?? throw new ArgumentException("no public method " + target + " taking " + args.Length + " argument(s)");
+        ParameterInfo[] ps = method.GetParameters();
+        if (TakesText(ps) && args.Length > 1) args = new[] { rest };
         object instance = null;
         if (!method.IsStatic)
         {
@@ -130,7 +132,6 @@ public class Player
             Button locked = type.GetFields().Select(f => f.GetValue(instance)).OfType<Button>().FirstOrDefault(b => !b.interactable);
             if (locked != null) throw new ArgumentException(locked.name + " is not interactable");
         }
-        ParameterInfo[] ps = method.GetParameters();
         object result = method.Invoke(instance, ps.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray());
         if (method.ReturnType != typeof(void))
             output.WriteLine("=> " + (result == null ? "null" : result is UnityEngine.Object o ? o.GetType().Name + " " + o.name
@@ -138,10 +139,11 @@ public class Player
     }
 
     // A single text parameter takes the whole rest of the line.
-    static bool Fits(ParameterInfo[] ps, ref string[] args, string rest)
+    static bool TakesText(ParameterInfo[] ps) => ps.Length == 1 && ps[0].ParameterType == typeof(string);
+
+    static bool Fits(ParameterInfo[] ps, string[] args)
     {
-        if (ps.Length == 1 && ps[0].ParameterType == typeof(string) && args.Length > 1) args = new[] { rest };
-        return args.Length <= ps.Length && args.Length >= ps.Count(p => !p.IsOptional);
+        return TakesText(ps) && args.Length > 1 || args.Length <= ps.Length && args.Length >= ps.Count(p => !p.IsOptional);
     }
 
     static object Convert(string arg, Type type)
