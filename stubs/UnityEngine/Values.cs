@@ -148,8 +148,7 @@ namespace UnityEngine
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public readonly bool isDone = true;
-        public readonly string error;
-        public readonly byte[] bytes;
+        readonly byte[] bytes;
 
         public WWW(string url)
         {
@@ -158,11 +157,10 @@ namespace UnityEngine
                 var uri = new Uri(url);
                 if (uri.IsFile) bytes = File.ReadAllBytes(uri.LocalPath);
                 else if (uri.IsLoopback) bytes = http.GetByteArrayAsync(uri).GetAwaiter().GetResult();
-                else error = "offline: " + uri.Host;
             }
             catch (Exception e)
             {
-                error = e.Message;
+                Debug.Log("WWW " + url + ": " + e.Message);
             }
         }
 
