@@ -54,11 +54,11 @@ public class M_Menu : MonoBehaviour
         // Analytics name, for example ChooseScene(2, 3) gives "s0_2_s0_2_s1_3".
         string name = "s0_" + ssn0;
 
-        // Every screen not named at any level is hidden, so screens kept from the old stack stay
-        // where they are.
+        // Every open screen not named at any level is hidden, so screens kept from the old stack
+        // stay where they are, and a closed one is not hidden again once the next change opens it.
         for (int i = 0; i < SceneArray.Length; i++)
         {
-            if (ssn0 != i && ssn1 != i && ssn2 != i && ssn3 != i && ssn4 != i)
+            if (ssn0 != i && ssn1 != i && ssn2 != i && ssn3 != i && ssn4 != i && SceneArray[i].activeSelf)
             {
                 SetActive(SceneArray[i], false, 0.5f);
             }

@@ -34,6 +34,16 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AScreenOpenedOneFrameAfterAChangeStaysShown()
+    {
+        Start();
+        Run("wait 0.6", "M_Menu.ChooseScene 5", "M_Menu.ChooseScene 2", "wait 0.6");
+        Assert.Equal("(2)", Stack);
+        Assert.True(Find("Scene_02_Game").activeSelf);
+        Assert.False(Find("Scene_05_Settings").activeSelf);
+    }
+
+    [Fact]
     public void SignInAchievementsAndLeaderboard()
     {
         Start();
