@@ -25,15 +25,18 @@ public class Player
             if (args[i] == "--account" && i + 1 < args.Length) PlayGamesPlatform.DeviceAccount = args[++i];
             else if (args[i] == "--remote" && i + 1 < args.Length) HeyzapAds.RemoteDataFile = args[++i];
             else if (args[i] == "--skip-videos") HZIncentivizedAd.ViewerSkips = true;
+            else if (args[i] == "--prefs" && i + 1 < args.Length) PlayerPrefs.Load(args[++i]);
             else
             {
-                Console.WriteLine("usage: player [--account NAME] [--remote FILE] [--skip-videos]");
+                Console.WriteLine("usage: player [--account NAME] [--remote FILE] [--skip-videos] [--prefs FILE]");
                 return;
             }
         }
         var player = new Player(Console.Out);
         string line;
         while (!Application.QuitRequested && (line = Console.ReadLine()) != null) player.Run(line);
+        // As Unity writes them when the application quits.
+        PlayerPrefs.Save();
     }
 
     // Builds and activates the scene and runs its first frame.

@@ -98,15 +98,35 @@ namespace UnityEngine
         }
     }
 
+    // Kept in memory; on the device they carry over between launches, here through the JSON file that
+    // the host loads them from, when it names one, and that Save writes back.
     public static class PlayerPrefs
     {
         internal static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+        static string file;
+        static readonly JsonSerializerOptions readable = new JsonSerializerOptions
+            { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetString(string key, string value) => prefs[key] = value;
         public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteKey(string key) => prefs.Remove(key);
+
+        // One member a key: an int as a number, a string as a string. No file yet is a fresh install.
+        public static void Load(string path)
+        {
+            file = path;
+            prefs.Clear();
+            if (!File.Exists(path)) return;
+            foreach (JsonProperty p in JsonDocument.Parse(File.ReadAllText(path)).RootElement.EnumerateObject())
+                prefs[p.Name] = p.Value.ValueKind == JsonValueKind.Number ? p.Value.GetInt32() : p.Value.GetString();
+        }
+
+        public static void Save()
+        {
+            if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(prefs, readable));
+        }
     }
 
     public static class JsonUtility
