@@ -104,7 +104,8 @@ public class Player
                 OneSignal.Deliver(JsonSerializer.Deserialize<Dictionary<string, object>>(rest), words[0] == "open");
                 break;
             case "show":
-                Show();
+                if (rest.Length == 0) Show();
+                else Show(Find(rest), "  ");
                 return;
             default:
                 Call(words[0], rest);
@@ -187,5 +188,40 @@ public class Player
             if (button != null) output.WriteLine("  [" + g.name + "] " + (button.interactable ? "interactable" : "not interactable"));
         }
         foreach (string label in GUI.Labels) output.WriteLine("  GUI: " + label);
+        foreach (AudioSource sound in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            output.WriteLine("  sound: " + sound.name + " pitch=" + Format(sound.pitch));
     }
+
+    // `show NAME`: the object and every object under it, each with its engine components' values.
+    void Show(GameObject g, string indent)
+    {
+        output.WriteLine(indent + g.name + (g.activeSelf ? " (active)" : " (inactive)"));
+        foreach (Component c in g.GetComponents<Component>().Where(c => c.GetType().Namespace?.StartsWith("UnityEngine") == true))
+            output.WriteLine(indent + "  " + c.GetType().Name + string.Concat(Values(c).Select(v => " " + v)));
+        for (int i = 0; i < g.transform.childCount; i++) Show(g.transform.GetChild(i).gameObject, indent + "  ");
+    }
+
+    // A component's public fields and settable properties, from the base type down, as field=value.
+    static IEnumerable<string> Values(Component c)
+    {
+        var types = new List<Type>();
+        for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType) types.Insert(0, t);
+        const BindingFlags own = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+        return types.SelectMany(t => t.GetFields(own).Select(f => (f.Name, text: Format(f.GetValue(c))))
+                .Concat(t.GetProperties(own).Where(p => p.CanWrite).Select(p => (p.Name, text: Format(p.GetValue(c))))))
+            .Where(v => v.text != null).Select(v => v.Name + "=" + v.text);
+    }
+
+    // A material by its colour, another engine object by its name; a value of any other kind is left out.
+    static string Format(object value) => value switch
+    {
+        null => "null",
+        Material m => m.color.ToString(),
+        UnityEngine.Object o => o ? o.name : "null",
+        Array a => "[" + string.Join(", ", a.Cast<object>().Select(Format)) + "]",
+        float f => f.ToString(CultureInfo.InvariantCulture),
+        string text => text.Trim().Replace("\n", " | "),
+        bool or Vector2 or Vector3 or Color => value.ToString(),
+        _ => null,
+    };
 }
