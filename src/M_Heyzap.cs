@@ -226,6 +226,7 @@ public class M_Heyzap : MonoBehaviour
         // instead shifts it in OnBannerCallback.
         if (IsBannerShow() == false && IsBannerLoaded())
         {
+            isBannerShow = true;
             CanvasSizeChange(true);
         }
 
@@ -299,11 +300,11 @@ public class M_Heyzap : MonoBehaviour
 
     public void ShowInterstitialGameOver(float t = 0)
     {
-        if (IsRemoveAds())
+        if (IsRemoveAds() || M_Variables.showInterstitialGameOverMod == 0)
             return;
 
         // The counter counts every game over, even one with no ad shown, so the modulo spaces ads
-        // by games played. A mod of 0 would throw on division.
+        // by games played. A mod of 0 shows none.
         showInterstitialGameOverCounter++;
         StartCoroutine(ShowInterstitialGameOverIE(t));
     }

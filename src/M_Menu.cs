@@ -392,10 +392,19 @@ public class M_Menu : MonoBehaviour
                 iTween.MoveTo(g, iTween.Hash("position", new Vector3(0f, -2500f, 0f), "time", aniTime, "islocal", true, "easetype", iTween.EaseType.easeOutSine));
                 iTween.RotateTo(g, iTween.Hash("rotation", new Vector3(0f, 0f, -90f), "time", aniTime, "islocal", true, "easetype", iTween.EaseType.easeOutSine));
 
-                // Deactivation waits for the tweens to finish, so the slide-out stays visible.
+                // Deactivation waits for the tweens to finish, so the slide-out stays visible. A
+                // screen reopened meanwhile is still active, so it is slid in again instead.
                 yield return new WaitForSeconds(aniTime);
 
-                g.SetActive(isActive);
+                int i = System.Array.IndexOf(SceneArray, g);
+                if (SelectedSN00 == i || SelectedSN01 == i || SelectedSN02 == i || SelectedSN03 == i || SelectedSN04 == i)
+                {
+                    SetActive(g, true, aniTime);
+                }
+                else
+                {
+                    g.SetActive(isActive);
+                }
             }
         }
     }

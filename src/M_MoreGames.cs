@@ -363,10 +363,10 @@ public class M_MoreGames : MonoBehaviour
         {
             WWW www = new WWW(image_url);
             yield return www;
-            Texture2D tmpTexture2D = www.texture;
-            // On a failed download, sprite stays an empty placeholder and is still assigned below,
-            // and nothing is cached, so the next run will try again.
-            if (tmpTexture2D != null)
+            Texture2D tmpTexture2D = new Texture2D(1, 1);
+            // On a failed download or data that is not an image, sprite stays an empty placeholder
+            // and is still assigned below, and nothing is cached, so the next run will try again.
+            if (string.IsNullOrEmpty(www.error) && tmpTexture2D.LoadImage(www.bytes))
             {
                 byte[] toByteArray = tmpTexture2D.EncodeToPNG();
                 string str = System.Convert.ToBase64String(toByteArray);
@@ -376,7 +376,7 @@ public class M_MoreGames : MonoBehaviour
                 // Pivot at the center; rect covers the whole downloaded texture.
                 sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
             }
-
+            www.Dispose();
         }
         else
         {

@@ -31,9 +31,15 @@ public class M_Stars : MonoBehaviour
 
     IEnumerator StarClickIE(Transform t)
     {
+        // A tap while the thanks text shows is ignored, so the popup closes only once.
+        if (Scene_09_Text.text == "Thanks!")
+        {
+            yield break;
+        }
+
         // The rating comes from the star's position among its siblings, so the third child means
         // 3. Star order in the hierarchy therefore matters.
-        int StarNumber = t.GetSiblingIndex() + 1;
+        StarNumber = t.GetSiblingIndex() + 1;
         for (int i = 0; i < 5; i++)
         {
             if (i < StarNumber)

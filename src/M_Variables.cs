@@ -26,11 +26,11 @@ public class M_Variables : MonoBehaviour
         {
             JsonData jsonDataVariables = JsonMapper.ToObject(data);
 
-            // Each value is cast explicitly from the LitJson data. A missing key throws and skips
-            // all the assignments after it.
+            // Each value is cast explicitly from the LitJson data; the delay, whole or fractional,
+            // is parsed from its text. A missing key throws and skips all the assignments after it.
             showInterstitialGameOverMod = (int) jsonDataVariables["AdVariables"]["showInterstitialGameOverMod"];
 	        bannerAutoShow = (int) jsonDataVariables["AdVariables"]["bannerAutoShow"];
-	        bannerDelay =(int) jsonDataVariables["AdVariables"]["bannerDelay"];
+	        bannerDelay = float.Parse(jsonDataVariables["AdVariables"]["bannerDelay"].ToString());
 	        gameoverRewardedAdsLimit = (int) jsonDataVariables["AdVariables"]["gameoverRewardedAdsLimit"];
 	        gameoverScorePercentageCoin =(int) jsonDataVariables["AdVariables"]["gameoverScorePercentageCoin"];
 	        gameoverNewBestScoreReward = (int) jsonDataVariables["AdVariables"]["gameoverNewBestScoreReward"];

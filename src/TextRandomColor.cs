@@ -6,7 +6,7 @@ public class TextRandomColor : MonoBehaviour
     void OnEnable()
     {
         // A new colour is picked on every enable. The int overload of Range excludes the upper
-        // bound.
-        GetComponent<Text>().color = M_Color.I.Colors[UnityEngine.Random.Range(0, M_Color.I.Colors.Length - 1)];
+        // bound, Length, so the last colour can come too.
+        GetComponent<Text>().color = M_Color.I.Colors[UnityEngine.Random.Range(0, M_Color.I.Colors.Length)];
     }
 }

@@ -35,9 +35,17 @@ public class AdsStoreTests : GameTest, IDisposable
         return new Uri(path).AbsoluteUri;
     }
 
+    // A server's error page under an image's name.
+    string NotImage()
+    {
+        string path = Path.Combine(dir, "missing.png");
+        File.WriteAllText(path, "<html>404 Not Found</html>");
+        return new Uri(path).AbsoluteUri;
+    }
+
     string Game(string name, bool ok = true, bool ad = true)
     {
-        string[] img = ok ? new[] { Png(128, 128), Png(720, 1280), Png(1280, 720) } : Enumerable.Repeat("file:///no.png", 3).ToArray();
+        string[] img = ok ? new[] { Png(128, 128), Png(720, 1280), Png(1280, 720) } : Enumerable.Repeat(NotImage(), 3).ToArray();
         return $"{{\"game_name\":\"{name}\",\"game_url\":\"https://games.example/{name}\",\"image_url_128_128\":\"{img[0]}\",\"image_url_720_1280\":\"{img[1]}\","
             + $"\"image_url_1280_720\":\"{img[2]}\",\"slogan\":\"{name} slogan\",\"category\":\"{name} cat\",\"isInterstitial\":{(ad ? "true" : "false")}}}";
     }
@@ -46,7 +54,7 @@ public class AdsStoreTests : GameTest, IDisposable
     {
         string path = Path.Combine(dir, "remote.json");
         File.WriteAllText(path, "{\"MoreGames\":[" + string.Join(",", games) + "],\"AdVariables\":{\"ourInterstitiallimit\":" + limit + ",\"showInterstitialGameOverMod\":" + mod
-            + ",\"bannerAutoShow\":0,\"bannerDelay\":5,\"gameoverRewardedAdsLimit\":2,\"gameoverScorePercentageCoin\":20,\"gameoverNewBestScoreReward\":30},"
+            + ",\"bannerAutoShow\":0,\"bannerDelay\":2.5,\"gameoverRewardedAdsLimit\":2,\"gameoverScorePercentageCoin\":20,\"gameoverNewBestScoreReward\":30},"
             + "\"InAppList\":[{\"product_id\":\"removeads\",\"product_type\":\"non_consumable\"},{\"product_id\":\"buycoin500\",\"product_type\":\"consumable\"}]}");
         return path;
     }
@@ -117,7 +125,7 @@ public class AdsStoreTests : GameTest, IDisposable
     {
         Start(remote: Remote(3, 4, Game("A"), Game("B", ad: false)));
         Run("wait 5");
-        Assert.Equal(new[] { 4f, 0, 5, 2, 20, 30, 3 }, Vars());
+        Assert.Equal(new[] { 4f, 0, 2.5f, 2, 20, 30, 3 }, Vars());
         Assert.Equal("A|B", Names());
         Assert.Equal(Convert.ToBase64String(PngBytes(128, 128)), PlayerPrefs.GetString("Image_EncodedText_" + Png(128, 128)));
         Assert.Contains("IAP initialized: 2 products", M_Response.I.responseString);
@@ -263,6 +271,7 @@ public class AdsStoreTests : GameTest, IDisposable
         Sprite blank = M_MoreGames.I.GamePropertiesList[2].sprite_128_128;
         Assert.True(blank == null);
         Assert.NotNull((object)blank);
+        Assert.False(PlayerPrefs.HasKey("Image_EncodedText_https://images.example/grido/logo.png"));
         Run("wait 0.6", "M_MoreGames.OpenMoreGamesPopup", "M_MoreGames.Scene_16_OpenOurInterstitialAdsPopup");
         Assert.Equal("(1)", Stack);
         Assert.Contains("IsAvailableMoreGames : False", Log);

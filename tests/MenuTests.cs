@@ -41,6 +41,10 @@ public class MenuTests : GameTest
         Assert.Equal("(2)", Stack);
         Assert.True(Find("Scene_02_Game").activeSelf);
         Assert.False(Find("Scene_05_Settings").activeSelf);
+        Run("M_Menu.ChooseScene 2 5", "wait 0.6", "M_Menu.GoToBackScene", "M_Menu.ChooseScene 2 5", "wait 1.1");
+        Assert.Equal("(2,5)", Stack);
+        Assert.True(Find("Scene_05_Settings").activeSelf);
+        Assert.Equal(new Vector3(0f, 0f, 0f), Find("Scene_05_Settings").transform.localPosition);
     }
 
     [Fact]

@@ -163,12 +163,14 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    // Loads file:// from disk and loopback http; any other host fails at once, as offline.
-    public class WWW
+    // Loads file:// from disk and loopback http; any other host fails at once, as offline. A failed
+    // load leaves no bytes and says why in error.
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public readonly bool isDone = true;
-        readonly byte[] bytes;
+        public readonly byte[] bytes = new byte[0];
+        public readonly string error;
 
         public WWW(string url)
         {
@@ -177,21 +179,17 @@ namespace UnityEngine
                 var uri = new Uri(url);
                 if (uri.IsFile) bytes = File.ReadAllBytes(uri.LocalPath);
                 else if (uri.IsLoopback) bytes = http.GetByteArrayAsync(uri).GetAwaiter().GetResult();
+                else error = "offline";
             }
             catch (Exception e)
             {
+                error = e.Message;
                 Debug.Log("WWW " + url + ": " + e.Message);
             }
         }
 
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(1, 1);
-                return bytes != null && t.LoadImage(bytes) ? t : null;
-            }
-        }
+        // Holds no native buffers here.
+        public void Dispose() { }
     }
 
     public class Texture2D : Object
