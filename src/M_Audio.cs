@@ -21,33 +21,33 @@ public class M_Audio : MonoBehaviour {
 
 		switch(EN){
 		case EventName.HitBox:
-			((AudioSource)Instantiate (SoundsArray[0])).pitch = Random.Range (0.9f, 1.1f);
+			Instantiate (SoundsArray[0]).pitch = Random.Range (0.9f, 1.1f);
 			break;
 		
 		case EventName.ButtonClick:
 			// The SA slot stays non-null while the earlier instance exists, so only one copy of
 			// this sound plays at a time.
 			if(SA[1]==null)
-				SA[1] = (AudioSource)Instantiate (SoundsArray[1]);
+				SA[1] = Instantiate (SoundsArray[1]);
 			break;
 		
 		case EventName.LineBreakerHit:
-			((AudioSource)Instantiate (SoundsArray[2])).pitch = Random.Range (0.9f, 1.1f);
+			Instantiate (SoundsArray[2]).pitch = Random.Range (0.9f, 1.1f);
 			break;
 		
 		case EventName.RandomDirectionHit:
 			if(SA[3]==null)
-				SA[3] = (AudioSource)Instantiate (SoundsArray[3]);
+				SA[3] = Instantiate (SoundsArray[3]);
 			break;
 		
 		case EventName.HitCoin:
 			if(SA[4]==null)
-				SA[4] = (AudioSource)Instantiate (SoundsArray[4]);
+				SA[4] = Instantiate (SoundsArray[4]);
 			break;
 		
 		case EventName.HitExtraBall:
 			if(SA[5]==null)
-				SA[5] = (AudioSource)Instantiate (SoundsArray[5]);
+				SA[5] = Instantiate (SoundsArray[5]);
 			break;
 		
 		case EventName.MenuChoose:
@@ -55,7 +55,7 @@ public class M_Audio : MonoBehaviour {
 			// another.
 			if(JustOne){
 				if(MenuChooseGO==null)
-					MenuChooseGO = (AudioSource)Instantiate (SoundsArray[6]);
+					MenuChooseGO = Instantiate (SoundsArray[6]);
 			}
 			else
 				Instantiate (SoundsArray[6]);
@@ -63,12 +63,12 @@ public class M_Audio : MonoBehaviour {
 		
 		case EventName.Scoring:
 			if(SA[7]==null)
-				SA[7] = (AudioSource)Instantiate (SoundsArray[7]);
+				SA[7] = Instantiate (SoundsArray[7]);
 			break;
 		
 		case EventName.GameOver:
 			if(SA[8]==null)
-				SA[8] = (AudioSource)Instantiate (SoundsArray[8]);
+				SA[8] = Instantiate (SoundsArray[8]);
 			break;
 		}
 	}

@@ -27,7 +27,7 @@ public class M_Date : MonoBehaviour {
 
 		// Builds a 28-day calendar starting on the first launch day.
 		for(int i=0;i<28;i++){
-			RewardDay rDay = (RewardDay)Instantiate(RewardDay_prefab);
+			RewardDay rDay = Instantiate(RewardDay_prefab);
 			rDay.transform.SetParent (RewardsDaysCont.transform);
 			rDay.transform.localScale = new Vector3(1,1,1);
 			rDay.DayNumber = i + 1;
