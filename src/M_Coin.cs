@@ -25,7 +25,6 @@ public class M_Coin : MonoBehaviour {
 		StartCoroutine(AddCoinIE(deltaCoin,aniTime));
 	}
 	IEnumerator AddCoinIE (int deltaCoin , float aniTime=1){
-		int CoinT = Coin;
 		int CoinCounter = Coin;
 		// Runs at most ten steps. For example, deltaCoin 250 gives ten steps of 25, spread over
 		// aniTime.
@@ -48,7 +47,6 @@ public class M_Coin : MonoBehaviour {
 		StartCoroutine(AddCoinIE(deltaCoin, aniTime, from, to));
 	}
 	IEnumerator AddCoinIE (int deltaCoin , float aniTime , Vector3 from , Vector3 to){
-		int CoinT = Coin;
 		int CoinCounter = Coin;
 		int Count = Mathf.Clamp( deltaCoin , 0,10);
 		_Coin += deltaCoin;

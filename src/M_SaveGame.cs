@@ -89,8 +89,7 @@ public class M_SaveGame : MonoBehaviour
         if (IsSaveGame())
         {
             // Returns null when there is no save, so callers must check for it.
-            SaveGameClass SaveGameFromClass = JsonUtility.FromJson<SaveGameClass>(SaveGameJson);
-            return SaveGameFromClass;
+            return JsonUtility.FromJson<SaveGameClass>(SaveGameJson);
         }
         return null;
     }
@@ -107,7 +106,7 @@ public class M_SaveGame : MonoBehaviour
 
     public bool IsSaveGame()
     {
-        return (SaveGameJson == string.Empty) ? false : true; ;
+        return (SaveGameJson == string.Empty) ? false : true;
     }
     
     void Awake()

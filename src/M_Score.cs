@@ -66,7 +66,6 @@ public class M_Score : MonoBehaviour
 
     IEnumerator AddScoreIE(int deltaScore, float aniTime = 1f)
     {
-        int scoreT = Score;
         int scoreCounter = Score;
 
         // At most 10 steps. For example, a delta of 250 over 1s shows ten jumps of 25, one every
