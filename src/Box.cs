@@ -59,7 +59,7 @@ public class Box : MonoBehaviour
             Destroy(gameObject);
         }
 
-        SnakeHitBoxAnimation();
+        ShakeHitBoxAnimation();
         M_Game.I.BallHitBox();
         if (audioPlay)
         {
@@ -67,12 +67,12 @@ public class Box : MonoBehaviour
         }
     }
 
-    public void SnakeHitBoxAnimation()
+    public void ShakeHitBoxAnimation()
     {
-        StartCoroutine(SnakeHitBoxAnimationIE());
+        StartCoroutine(ShakeHitBoxAnimationIE());
     }
 
-    public IEnumerator SnakeHitBoxAnimationIE()
+    public IEnumerator ShakeHitBoxAnimationIE()
     {
         AnimationCont.transform.localScale = new Vector3(1, 1, 3);
         AnimationCont.transform.localEulerAngles = new Vector3(Random.Range(2, 7), Random.Range(-15, 15), 0);

@@ -22,7 +22,7 @@ public class M_Date : MonoBehaviour {
 
 	public void OpenDateRewardsPopup(){
 		M_Menu.I.ChooseSceneMultiple (17);
-		DateTime fistDateTime = DateTime.Parse (PlayerPrefs.GetString ("FistDateTime"));
+		DateTime firstDateTime = DateTime.Parse (PlayerPrefs.GetString ("FistDateTime"));
 		int theseDaysAreConsecutive = 0;
 
 		// Builds a 28-day calendar starting on the first launch day.
@@ -31,7 +31,7 @@ public class M_Date : MonoBehaviour {
 			rDay.transform.SetParent (RewardsDaysCont.transform);
 			rDay.transform.localScale = new Vector3(1,1,1);
 			rDay.DayNumber = i + 1;
-			rDay.thisDate = fistDateTime.AddDays (i);
+			rDay.thisDate = firstDateTime.AddDays (i);
 
 			if (rDay.thisDate.Date < DateTime.Now.Date) {
 				if (PlayerPrefs.HasKey ("Date:" + rDay.thisDate.ToShortDateString ())) {

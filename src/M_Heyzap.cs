@@ -20,7 +20,7 @@ public class M_Heyzap : MonoBehaviour
     /// <summary>
     /// Reference canvas width; the banner height is scaled into these units.
     /// </summary>
-    float resulotionWidth = 1080;
+    float resolutionWidth = 1080;
 
     bool isBannerLoaded = false;
     bool isBannerShow = false;
@@ -146,7 +146,7 @@ public class M_Heyzap : MonoBehaviour
 
             // Keeps the banner's aspect ratio in canvas units. Example: a 320x50 banner gives
             // 50*1080/320 = 168.75.
-            bannerHeight = bannerDimensions.height * resulotionWidth / bannerDimensions.width;
+            bannerHeight = bannerDimensions.height * resolutionWidth / bannerDimensions.width;
 
             isBannerLoaded = true;
             isBannerShow = true;
@@ -368,9 +368,9 @@ public class M_Heyzap : MonoBehaviour
     /// A true value records the purchase and removes the banner. False clears the flag and shows
     /// the banner again.
     /// </summary>
-    public void RemoveAdsPurchased(bool NotRemove = true)
+    public void RemoveAdsPurchased(bool purchased = true)
     {
-        if (NotRemove)
+        if (purchased)
         {
             PlayerPrefs.SetInt("RemoveAdsPurchased", 1);
             DestroyBanner();
@@ -500,19 +500,19 @@ public class M_Heyzap : MonoBehaviour
     /// </summary>
     public void SetSizeToogleTest()
     {
-        if (xx == 0)
+        if (testSize == 0)
         {
-            xx = 100;
+            testSize = 100;
             SetSize(100);
         }
         else
         {
-            xx = 0;
+            testSize = 0;
             SetSize(0);
         }
     }
 
-    float xx;
+    float testSize;
     #endregion SetSizeToogleTest
     #region Awake Function
 

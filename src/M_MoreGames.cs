@@ -309,30 +309,30 @@ public class M_MoreGames : MonoBehaviour
     /// </summary>
     public GameProperties DefineInterstitialAds()
     {
-        List<GameProperties> temList = GamePropertiesList.Where(qq => qq.sprite_1280_720 != null && qq.sprite_128_128 != null && qq.isInterstitial == true).ToList();
-        if (temList.Count > 0)
+        List<GameProperties> interstitialGames = GamePropertiesList.Where(gp => gp.sprite_1280_720 != null && gp.sprite_128_128 != null && gp.isInterstitial == true).ToList();
+        if (interstitialGames.Count > 0)
         {
             // Only negative values are reset here; large positive counts are handled by the modulo
             // below.
             if (interstitial_count < 0)
             {
-                interstitial_count = temList.Count - 1;
+                interstitial_count = interstitialGames.Count - 1;
             }
-            return temList[interstitial_count % (temList.Count)];
+            return interstitialGames[interstitial_count % (interstitialGames.Count)];
         }
         return null;
     }
 
     public bool IsAvailableMoreGames()
     {
-        return GamePropertiesList.Where(qq => qq.sprite_128_128 != null).Count() > 0;
+        return GamePropertiesList.Where(gp => gp.sprite_128_128 != null).Count() > 0;
     }
     public bool IsAvailableInterstitial()
     {
         // True only when a qualifying game exists and the persisted open count has reached
         // ourInterstitiallimit. With the default limit of 1, the first call after a fresh install
         // returns false because the stored count starts at 0.
-        return GamePropertiesList.Where(qq => qq.sprite_1280_720 != null && qq.sprite_128_128 != null && qq.isInterstitial == true).Count() > 0
+        return GamePropertiesList.Where(gp => gp.sprite_1280_720 != null && gp.sprite_128_128 != null && gp.isInterstitial == true).Count() > 0
             && !(ourInterstitiallimit > interstitial_open_count);
     }
     public int ourInterstitiallimit = 1;
